@@ -1208,7 +1208,7 @@ namespace pvConnectServer
         {
             try
             {
-                this.setClientSettingString(index, 2, mac);
+                this.setClientSettingString(index, 1, mac);
             }
             catch { }
         }
