@@ -7,7 +7,7 @@ root=$(cd "$(dirname "$0")/.." && pwd)
 bin=bin/Debug/net48
 server="$root/stubs/MediaServer/$bin/MediaServer.exe"
 host="$root/stubs/ConsoleHost/$bin/ConsoleHost.exe"
-[ -f "$server" ] && [ -f "$host" ] || dotnet build "$root/HomeServer.slnx" -v q
+dotnet build "$root/HomeServer.slnx" -v q -nologo > /dev/null || dotnet build "$root/HomeServer.slnx" -v q -nologo
 
 run="$root/run"
 mkdir -p "$run/D:/shares/"{Music,Photos,Videos,Public}

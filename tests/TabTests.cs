@@ -27,12 +27,12 @@ namespace Tests
             machine.Reinstall();
         }
 
-        public void OpenUrl(String url)
+        void IConsoleServices.OpenUrl(String url)
         {
             this.urls.Add(url);
         }
 
-        public void EnableSettingsApply() { }
+        void IConsoleServices.EnableSettingsApply() { }
 
         private void open()
         {
@@ -85,6 +85,7 @@ namespace Tests
             Assert.False(String.IsNullOrEmpty(this.tab.TabText));
             Assert.IsType<Bitmap>(this.tab.TabImage);
             TabControl pages = Assert.IsAssignableFrom<TabControl>(this.page);
+            Assert.Equal(3, pages.TabPages.Count);
             Assert.Equal(new String[] { "Media Sharing Folders", "Media Receivers", "Maintenance" },
                 new String[] { pages.TabPages[0].Name, pages.TabPages[1].Name, pages.TabPages[2].Name });
         }

@@ -175,6 +175,8 @@ namespace MediaServer
             this.port = newPort;
             this.listener = new HttpListener();
             this.listener.Prefixes.Add("http://127.0.0.1:" + newPort + "/");
+            // The tab opens the log at the console's computer name, localhost on this machine.
+            this.listener.Prefixes.Add("http://localhost:" + newPort + "/");
             this.listener.Start();
             lock (this) { this.writeStatusFile(); }
             File.WriteAllText(this.configFile, "<html><body><a href=\"http://" + Environment.MachineName + ":" + newPort + "/\">media server</a></body></html>\n");
