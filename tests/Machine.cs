@@ -46,6 +46,8 @@ namespace Tests
             key = Registry.LocalMachine.CreateSubKey(MediaServer.Server.AppDirKey);
             key.SetValue("dir", AppDir);
             key.Close();
+            // This process reads a key from disk once: the service names this build's server before
+            // anything here reads it, as the server's install step will.
             key = Registry.LocalMachine.CreateSubKey("SYSTEM\\CurrentControlSet\\Services\\" + MediaServer.Server.ServiceName);
             key.SetValue("ServiceName", MediaServer.Server.ServiceName);
             key.SetValue("ImagePath", ServerExe);

@@ -262,7 +262,7 @@ namespace MediaServer
                 case "log_getfile":
                     return (File.Exists(this.logFile) ? File.ReadAllText(this.logFile) : "");
                 case "info_status":
-                    return ("port|" + this.port + "\nlicensestatus|" + unlicensed + "\nclients|" + this.clients.Count + "\n");
+                    return ("port|" + this.port + "\nlicensestatus|" + unlicensed + "\n");
             }
             throw new ArgumentException("unknown call " + call);
         }
