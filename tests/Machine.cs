@@ -98,13 +98,17 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Waits for a condition, handling the tab's window events and timers meanwhile.
+        /// </summary>
         public static void WaitFor(Func<bool> condition)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!condition())
             {
                 Assert.True(DateTime.Now < end, "timed out");
-                System.Threading.Thread.Sleep(200);
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
             }
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.HomeServer.Extensibility;
 using Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia;
@@ -54,17 +53,6 @@ namespace Tests
             return ((T)Application.OpenForms[dialog].Controls.Find(name, true)[0]);
         }
 
-        private static void pumpUntil(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
-        }
-
         private static String contentDirs()
         {
             return (new pvConnectServer.control().getSetting("contentdir"));
@@ -105,7 +93,7 @@ namespace Tests
             this.open();
             // The share tree is built a second after the first opening, while no dialog is open.
             DateTime built = DateTime.Now.AddSeconds(1.5);
-            pumpUntil(() => DateTime.Now > built);
+            Machine.WaitFor(() => DateTime.Now > built);
             ListView folders = this.find<ListView>(0, "folders");
             Assert.Equal(3, folders.Items.Count);
             this.find<Button>(0, "folderRemove").PerformClick();
@@ -175,7 +163,7 @@ namespace Tests
             this.find<TextBox>(2, "sf6_port").Text = "9123";
             this.tab.Commit();
             Assert.Equal(9123, new pvConnectServer.control().getHTTPPort());
-            pumpUntil(() => { try { return (Machine.Rpc(9123, "info_status").Contains("port|9123")); } catch (System.Net.WebException) { return (false); } });
+            Machine.WaitFor(() => { try { return (Machine.Rpc(9123, "info_status").Contains("port|9123")); } catch (System.Net.WebException) { return (false); } });
         }
 
         [Fact]
