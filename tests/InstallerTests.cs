@@ -13,7 +13,7 @@ namespace Tests
     [Collection("machine")]
     public class InstallerTests
     {
-        private const String package = "/media/new package";
+        private const String package = "C:\\temp\\new packages";
 
         public InstallerTests()
         {
