@@ -50,8 +50,8 @@ namespace Tests
         [Fact]
         public void WaitsWhileASetupProcessRuns()
         {
-            File.Copy("/bin/sleep", "setup-helper", true);
-            Process setup = Process.Start(Path.GetFullPath("setup-helper"), "60");
+            File.Copy("/bin/sleep", "setup", true);
+            Process setup = Process.Start(Path.GetFullPath("setup"), "60");
             Thread main = new Thread(runMain);
             main.Start();
 

@@ -21,7 +21,7 @@ namespace InstallDelayedAction
                 while (IsProcessOpen("setup"))
                 {
                     // Polls every two seconds with no timeout, so the helper waits indefinitely
-                    // while any matching process exists.
+                    // while a process of that name exists.
                     Thread.Sleep(2000);
                 }
 
@@ -51,9 +51,9 @@ namespace InstallDelayedAction
             for (int i = 0; i < processes.Length; i++)
             {
                 Process proc = processes[i];
-                // Matches by substring and case-sensitively, so any process whose name contains
-                // "setup" keeps the wait going, not only the setup program itself.
-                if (proc.ProcessName.Contains(name))
+                // Matches the whole name, case-sensitively, so only the setup program itself keeps
+                // the wait going.
+                if (proc.ProcessName.Equals(name))
                 {
                     return true;
                 }
