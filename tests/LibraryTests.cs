@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StagedSettingsAreReadBackAppliedOnlyToKnownKeysAndDiscarded()
+        public void StagedSettingsAreReadBackAppliedAndDiscarded()
         {
             Machine.WriteIni("friendlyname=Den", "ignoredir=", "language=en");
             control server = new control();
@@ -30,7 +30,7 @@ namespace Tests
 
             server.applyChanges();
             Assert.Contains("friendlyname=Attic", Machine.ReadIni());
-            Assert.DoesNotContain("dyndns", Machine.ReadIni());
+            Assert.Contains("dyndns=home.example", Machine.ReadIni());
             Assert.Equal("Attic", new control().getFriendlyName());
 
             server.setIgnoreDir("tmp");
@@ -38,6 +38,16 @@ namespace Tests
             Assert.Equal("", server.getIgnoreDir());
             server.applyChanges();
             Assert.Contains("ignoredir=" + Environment.NewLine, Machine.ReadIni());
+
+            // A file held open without write sharing is not written, and the change stays pending.
+            using (new FileStream(Machine.IniFile, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                server.setFriendlyName("Cellar");
+                Assert.Equal(-1, server.applyChanges());
+                Assert.Equal("Cellar", server.getFriendlyName());
+            }
+            server.applyChanges();
+            Assert.Contains("friendlyname=Cellar", Machine.ReadIni());
         }
 
         [Fact]
@@ -69,7 +79,13 @@ namespace Tests
             server.setContentDirEnabled(1, false);
             server.setContentDirEnabled(1, true);
             server.setContentDirtype(0, "V");
-            Assert.Equal("-V|D:\\shares\\Audio,+A|D:\\shares\\Public", server.getSetting("contentdir"));
+            Assert.Equal("-V|D:\\shares\\Audio,+A|D:\\shares\\Public", server.getContentDir());
+
+            Machine.WriteIni("language=en");
+            server = new control();
+            Assert.Equal("", server.getContentDir());
+            server.setContentDirPath(0, "D:\\shares\\Music");
+            Assert.Equal("+A|D:\\shares\\Music", server.getContentDir());
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.HomeServer.Extensibility;
 using Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia;
@@ -111,13 +112,24 @@ namespace Tests
             ok.PerformClick();
             Assert.True(this.findInDialog<Label>("AddFolder", "folderAddErrorText").Visible);
             Assert.Equal(3, folders.Items.Count);
+            Application.OpenForms["AddFolder"].Close();
+            this.find<Button>(0, "folderAdd").PerformClick();
+            Assert.True(Application.OpenForms["AddFolder"].Visible);
 
             tree.SelectedNode = tree.Nodes[2];
             this.findInDialog<RadioButton>("AddFolder", "sf1_content2").Checked = true;
             ok.PerformClick();
             Assert.Equal(4, folders.Items.Count);
+
+            // The double-clicked row is switched off, with no hover reported before.
+            ListViewItem videos = folders.FindItemWithText("Videos");
+            Cursor.Position = folders.PointToScreen(new Point(videos.Bounds.X + 5, videos.Bounds.Y + videos.Bounds.Height / 2));
+            videos.Selected = true;
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(folders, new Object[] { EventArgs.Empty });
             this.tab.Commit();
             Assert.Contains(",+P|D:\\shares\\Public,", contentDirs());
+            Assert.Contains("+M|D:\\shares\\Music", contentDirs());
+            Assert.Contains("-V|D:\\shares\\Videos", contentDirs());
         }
 
         [Fact]
@@ -140,6 +152,19 @@ namespace Tests
             Assert.Single(receivers.Items);
             this.tab.Commit();
             Assert.Contains("1\n00:1A:2B:3C:4D:5E\n", Machine.Rpc(9000, "info_connected_clients"));
+
+            // The refresh after a receiver went away at the server, while its row was selected.
+            MethodInfo refresh = this.page.GetType().GetMethod("RefreshClientTimerEventProcessor");
+            Machine.Rpc(9000, "client_add?mac=00:1A:2B:3C:4D:5F?id=2?enabled=1?view=x");
+            refresh.Invoke(this.page, new Object[] { null, EventArgs.Empty });
+            receivers.Items[0].Selected = false;
+            receivers.Items[1].Selected = true;
+            // The clients file's time has whole seconds, and a change shows in a newer time.
+            DateTime later = DateTime.Now.AddSeconds(1.1);
+            Machine.WaitFor(() => DateTime.Now > later);
+            Machine.Rpc(9000, "client_delete?mac=00:1A:2B:3C:4D:5F");
+            refresh.Invoke(this.page, new Object[] { null, EventArgs.Empty });
+            Assert.Single(receivers.Items);
         }
 
         [Fact]
@@ -189,6 +214,20 @@ namespace Tests
             String language = CultureInfo.InstalledUICulture.TwoLetterISOLanguageName;
             Assert.StartsWith("http://localhost/", this.urls[0]);
             Assert.EndsWith("/" + language + "/help/help01.html", this.urls[0]);
+
+            // The help language of the country: Catalan in Spain, Arabic in Saudi Arabia.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("ca-ES");
+                Assert.Equal("es", new WHSCommon().getLanguage());
+                CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+                Assert.Equal("en", new WHSCommon().getLanguage());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -1305,10 +1305,11 @@ private void folder_MouseDoubleClick(object sender, EventArgs e)
         services.EnableSettingsApply();
         folderChanged = true;
         ListView.SelectedListViewItemCollection items = folders.SelectedItems;
-        // A double-click toggles the row last reported by the mouse-hover event, not necessarily
-        // the selected row. If they differ, the hovered row is toggled and selection moves onto
-        // it. If no row has been hovered yet, nothing is toggled, but the change flag has already
-        // been set.
+        // A double-click toggles the row under the mouse, not necessarily the selected row. If
+        // they differ, that row is toggled and selection moves onto it. If no row is under the
+        // mouse, nothing is toggled, but the change flag has already been set.
+        Point mouse = folders.PointToClient (Control.MousePosition);
+        folder_item = folders.GetItemAt (mouse.X, mouse.Y);
         if (folder_item != null)
         {
             if (items[0].Index != folder_item.Index)
@@ -1691,9 +1692,7 @@ private void formFolderAdd_Click(object sender, EventArgs e)
 {
     try
     {
-        folderFormActive = false;
-        // With no tree selection the dialog stays open, but folderFormActive is already cleared,
-        // so closing it later disposes it.
+        // With no tree selection the dialog stays open, and stays active, so closing it hides it.
         if (selectedDir.Length == 0)
         {
             return;
@@ -1703,6 +1702,7 @@ private void formFolderAdd_Click(object sender, EventArgs e)
             folderAddErrorText.Visible = true;
             return;
         }
+        folderFormActive = false;
         folderAddErrorText.Visible = false;
         services.EnableSettingsApply();
         folderChanged = true;
@@ -1826,8 +1826,9 @@ private void setNavigationEvent ()
 
 private void getNavigation ()
 {
-    // Assigning SelectedIndex fires SelectedIndexChanged. Clearing changedByUser keeps that
-    // programmatic change from enabling Apply, and the handler restores the flag.
+    // Assigning SelectedIndex fires SelectedIndexChanged when the index changes. Clearing
+    // changedByUser keeps that programmatic change from enabling Apply; the flag is set again
+    // after the assignment.
     changedByUser = false;
     // The server stores the tree mode as 1 to 3, and the combo box uses 0 to 2. Out-of-range
     // values fall back to "Simple navigation". saveNavigation adds the 1 back.
@@ -1836,6 +1837,7 @@ private void getNavigation ()
         value = 0;
     }
     navigation.SelectedIndex = value;
+    changedByUser = true;
 }
 
 private void navigation_SelectedIndexChanged (object sender, EventArgs e)
@@ -2701,9 +2703,9 @@ private void formClientAdd_Click(object sender, EventArgs e)
         // getNameIndex applies the same fallback.
         if (i == nameName.Count) i = 0;
         myServerControl.addConnectedClient (Convert.ToInt32(nameID[i]), sf2_mac.Text.ToUpper(), true);
-        // The new client is expected to get the index one past the currently listed rows. The
-        // matching row is then selected after the list is reloaded.
-        clientIndex = clients.Items.Count - 1;
+        // The new client gets the last server index. The matching row is then selected after the
+        // list is reloaded.
+        clientIndex = myServerControl.getConnectedClientCount () - 1;
         getClients ();
         foreach (ListViewItem item in clients.Items)
           {
@@ -2800,17 +2802,18 @@ private void formClientEditSave_Click(object sender, EventArgs e)
             return;
         }
 
-        clientFormActive = false;
         services.EnableSettingsApply();
         clientChanged = true;
         // If nothing is selected in the description list, this throws and the exception is only
-        // logged, so the dialog stays open.
+        // logged, so the dialog stays open and active.
         int sel = sf3_name.SelectedIndices[0];
         string sname = sf3_name.Items[sel].ToString();
+        clientFormActive = false;
         sel = getNameIndex (sname);
         // The client is addressed through the server index kept in the tag of the row chosen when
         // the dialog opened, and clientItemIndex is reused to reselect that row after reloading.
         myServerControl.setConnectedClientID (Convert.ToInt32(clients.Items[clientItemIndex].Tag), Convert.ToInt32(nameID[sel]));
+        myServerControl.setConnectedClientMAC (Convert.ToInt32(clients.Items[clientItemIndex].Tag), sf3_mac.Text.ToUpper());
         getClients ();
         clients.Items[clientItemIndex].Selected = true;
         clients.TopItem = clients.Items[clientItemIndex];
@@ -2973,9 +2976,7 @@ public void RefreshClientTimerEventProcessor(Object myObject, EventArgs myEventA
         refreshClientTimer.Start ();
         return;
     }
-    // IsAccessible refers to accessibility support, not whether a dialog is visible, so this check
-    // does not track whether a dialog is open.
-    if ((clientForm.IsAccessible)||(clientEditForm.IsAccessible)) { // is adding or editing
+    if ((clientForm.Visible)||(clientEditForm.Visible)) { // is adding or editing
         refreshClientTimer.Start ();
         return;
     }
@@ -2991,9 +2992,8 @@ public void RefreshClientTimerEventProcessor(Object myObject, EventArgs myEventA
             selected = item.Index;
         }
         getClients ();
-        if (selected >= 0) {
-            // The previous row index is reselected after reloading. If the list shrank, that index
-            // can be out of range, and the exception is not caught here.
+        if ((selected >= 0)&&(selected < clients.Items.Count)) {
+            // The previous row index is reselected after reloading, if the list still has it.
             clients.Items[selected].Selected = true;
             clients.TopItem = clients.Items[selected];
         }

@@ -71,17 +71,17 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia
         }
 
         /// <summary>
-        /// Maps the current culture's two-letter code to "de", "es" or "fr"; every other code, and
-        /// any exception, gives "en".
+        /// Maps the current culture's two-letter country code to "de", "es" or "fr"; every other
+        /// code, and any exception, gives "en".
         /// </summary>
         public string getLanguage()
         {
             try
             {
                 CultureInfo currentCulture = CultureInfo.CurrentCulture;
-                string twoLetterISOLanguageName = currentCulture.TwoLetterISOLanguageName;
-                twoLetterISOLanguageName = twoLetterISOLanguageName.ToUpper();
-                string str2 = twoLetterISOLanguageName;
+                string twoLetterISORegionName = new RegionInfo(currentCulture.Name).TwoLetterISORegionName;
+                twoLetterISORegionName = twoLetterISORegionName.ToUpper();
+                string str2 = twoLetterISORegionName;
                 switch (str2)
                 {
                     case "AT":

@@ -532,7 +532,7 @@ namespace pvConnectServer
                             k = lineIn.Substring(1, n - 1);
                             v = lineIn.Substring(n + 1);
 
-                            this.translateLongDescriptions.Add(k, v);
+                            this.translateLongDescriptions[k] = v;
                         }
                         else
                         {
@@ -543,7 +543,7 @@ namespace pvConnectServer
                                 k = lineIn.Substring(1, n - 1);
                                 v = lineIn.Substring(n + 1);
 
-                                this.translateDescriptions.Add(k, v);
+                                this.translateDescriptions[k] = v;
                             }
                         }
                     }
@@ -735,6 +735,15 @@ namespace pvConnectServer
                         }
                         tw.WriteLine();
                     }
+                    foreach (DictionaryEntry deSetting in this.settingsNew)
+                    {
+                        if (!this.settings.ContainsKey(deSetting.Key))
+                        {
+                            tw.WriteLine(deSetting.Key + "=" + deSetting.Value);
+                            this.logmessage("writeIniFileNewkey" + deSetting.Key);
+                            tw.WriteLine();
+                        }
+                    }
 
                     tw.Close();
                     this.settingsDirtyFlag = false;
@@ -831,8 +840,7 @@ namespace pvConnectServer
 
         public String getServerVersion()
         {
-            this.serverversion.Trim();
-            String[] lns_tmp = this.serverversion.Split(' ');
+            String[] lns_tmp = this.serverversion.Trim().Split(' ');
             if (lns_tmp.Length < 2) { return ("--"); }
 
             return (lns_tmp[1].ToString());
@@ -1111,6 +1119,8 @@ namespace pvConnectServer
                     }
                     if (this.connectedClientsState[i].ToString().Equals("1"))
                     {
+                        String mac = this.connectedClients[i].ToString().Split('\n')[1];
+                        if (!mac.Equals(flg[1])) { this.RPCServer("client_delete?mac=" + mac); }		// The MAC was changed
                         this.RPCServer("client_add?mac=" + flg[1] + "?id=" + flg[0] + "?enabled=" + flg[4] + "?view=" + view);
                     }
                     if (this.connectedClientsState[i].ToString().Equals("3"))
@@ -1390,7 +1400,7 @@ namespace pvConnectServer
                 String contentDir = this.getSetting(this.getContentDirKeyword());
                 String[] clst = contentDir.Split(',');
 
-                if (clst.Length <= index)
+                if ((clst.Length <= index) || (contentDir.Length == 0))
                 {
                     if (contentDir.Length > 0) { contentDir += ","; }
                     contentDir = contentDir + "+A|" + path;
@@ -1427,7 +1437,7 @@ namespace pvConnectServer
             this.logmessage("getContentDir");
 
 
-            return (this.settings[this.getContentDirKeyword()].ToString());
+            return (this.getSetting(this.getContentDirKeyword()));
         }
 
 
@@ -1995,7 +2005,7 @@ namespace pvConnectServer
             String n = this.getShoutcastGenreName(index);
 
             sg = this.getSetting(this.getShoutcastGenreKeyword());
-            if (sg.IndexOf(n) >= 0) { return (true); }
+            if (Array.IndexOf(sg.Split(','), n) >= 0) { return (true); }
             return (false);
         }
 
@@ -2425,6 +2435,7 @@ namespace pvConnectServer
             {
                 Microsoft.Win32.RegistryKey r = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\" + this.getServiceName());
                 b = (Convert.ToInt32(r.GetValue("Start")) == 2);
+                r.Close();
             }
             catch { }
             return (b);
@@ -2463,6 +2474,7 @@ namespace pvConnectServer
             if (!this.settingsDirtyFlag) { return (0); }
 
             this.writeIniFile();
+            if (this.settingsDirtyFlag) { return (-1); }		// Not written: the pending changes stay
             this.settings.Clear();
 
             this.settingsNew.Clear();
