@@ -3,7 +3,6 @@ using Microsoft.HomeServer.Extensibility;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia.Properties;
-using HomeServerControls;
 
 namespace Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia
 {

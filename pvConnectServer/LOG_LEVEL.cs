@@ -1,5 +1,3 @@
-using System.ServiceProcess;
-
 /// <summary>
 /// Selects a category for getLogLevel and setLogLevel.
 /// </summary>

@@ -55,9 +55,3 @@ namespace HomeServerExt
 
     public class FancyListView : ListView { }
 }
-
-namespace HomeServerControls
-{
-    // The settings tab imports this namespace but uses none of its types.
-    internal static class Namespace { }
-}
