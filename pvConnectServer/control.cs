@@ -843,7 +843,7 @@ namespace pvConnectServer
             String[] lns_tmp = this.serverversion.Trim().Split(' ');
             if (lns_tmp.Length < 2) { return ("--"); }
 
-            return (lns_tmp[1].ToString());
+            return (lns_tmp[1]);
         }
 
 
@@ -908,7 +908,7 @@ namespace pvConnectServer
 
         public void setDefaultview(String treevalue)
         {
-            this.setSetting(this.getDefaultviewKeyword(), treevalue.ToString());
+            this.setSetting(this.getDefaultviewKeyword(), treevalue);
         }
 
         public String getDefaultviewValueKeyword(int value)
@@ -1822,7 +1822,7 @@ namespace pvConnectServer
 
         public int getLanguageChoicesCount()
         {
-            return (maxMusicNodes);
+            return (10);
         }
 
         public String getLanguageChoicesID(int index)
@@ -2193,9 +2193,9 @@ namespace pvConnectServer
 
             //modify log-bit 
             if (active)
-            { i1 = (UInt32)(i1 | s); }
+            { i1 = i1 | s; }
             else
-            { i1 = (UInt32)(i1 & (0xFFFFFFFF - s)); }
+            { i1 = i1 & (0xFFFFFFFF - s); }
 
             this.setSetting("v", i1.ToString());
         }
