@@ -377,8 +377,7 @@ private void add_controlsToPage1 (int width, int height)
       define_sectionlabel (uploaddirlabel, "uploaddirlabel", "Upload directories", cxPos, cyPos, tabindex);
       define_uploadDirs (x1Pos, y1Pos, tabindex);
       y1Pos += uploads.Height +10;
-      int xx = uploaddirbox.Width;
-      int xp = xx;
+      int xp = uploaddirbox.Width;
       define_button (uploadEdit, "uploadEdit", "Edit", true, xp, y1Pos, tabindex);
 
        y1Pos += 20;
@@ -508,8 +507,7 @@ private void add_controlsToPage3(int width, int height)
       getFolders ();
       panel3.Controls.Add (folders);
       cyPos += folders.Height+10;
-      int xx = folders.Left + folders.Width;
-      int xp = xx;
+      int xp = folders.Left + folders.Width;
       define_button (folderRemove, "folderRemove", "Remove", true, xp, cyPos, tabindex);
       xp = xp - folderRemove.Width - 10;
       define_button (folderEdit, "folderEdit", "Edit", true, xp, cyPos, tabindex);
@@ -557,8 +555,7 @@ private void add_controlsToPage4(int width, int height)
       getClients ();
       panel4.Controls.Add (clients);
       cyPos += clients.Height+10;
-      int xx = clients.Left + clients.Width;
-      x1Pos = xx;
+      x1Pos = clients.Left + clients.Width;
       define_button (reset, "remove", "remove", true, x1Pos, cyPos, tabindex);
       x1Pos = x1Pos - reset.Width - 10;
       define_button (clientEdit, "clientEdit", "Ändern", true, x1Pos, cyPos, tabindex);
@@ -605,8 +602,7 @@ private void add_controlsToPage5(int width, int height)
       int yp = 10;
       define_label (rebuildText, "rebuildText", "Rebuild the server database. Depending on the amount of content, this might take a while.", cxPos, yp, panel5.Width-2*cxPos, 45, tabindex);
       yp += 60;
-      int xx = rebuildBox.Width;
-      int xp = xx;
+      int xp = rebuildBox.Width;
       define_button (tbutton3, "tbutton3", "Datenbank neu erstellen", true, xp, yp, tabindex);
       define_WorkingIcon (workingIcon, "workingIcon", cxPos, yp-15, tabindex);
       cyPos += rebuildBox.Height;
@@ -618,8 +614,7 @@ private void add_controlsToPage5(int width, int height)
       define_label (resetText, "resetText", "Sets all media server settings to default.", cxPos, yp, panel5.Width-2*cxPos, 45, tabindex);
       define_label (resetDoneText, "resetDoneText", "Settings have been reset.", cxPos, yp, panel5.Width-2*cxPos, 45, tabindex);
       yp += 40;
-      xx = resetBox.Width;
-      xp = xx;
+      xp = resetBox.Width;
       define_button (tbutton4, "tbutton4", "Auf Standardeinstellungen zurücksetzen", true, xp, yp, tabindex);
       yp +=10;
       cyPos += resetBox.Height;
@@ -629,8 +624,7 @@ private void add_controlsToPage5(int width, int height)
       yp = 10;
       define_label (logText, "logText", "Click \"Create log file\" to log informations for debugging purposes. Then click the button \"view log file\" to present the content of the log file in a separate browser window.", cxPos, yp, panel5.Width-2*cxPos, 65, tabindex);
       yp += 65;
-      xx = logBox.Width;
-      xp = xx ;
+      xp = logBox.Width;
       define_button (tbutton2, "tbutton2", "Protokollierung anzeigen", true, xp, yp, tabindex);
       xp = xp - tbutton2.Width - 10;
       define_button (tbutton1, "tbutton1", "Protokollierung starten", true, xp, yp, tabindex);
@@ -922,7 +916,7 @@ private void define_uploadDirs(int cxPos, int cyPos, int tabindex)
 
 private void define_WorkingIcon (WizardPageStatePictureBox box, string bname, int bxPos, int byPos, int tabindex)
 {
-   box.Image = (Image)Resources.colorspin;
+   box.Image = Resources.colorspin;
    box.Location = new System.Drawing.Point(bxPos, byPos);
    box.Name = bname;
    box.Size = new System.Drawing.Size(46, 46);
@@ -1424,8 +1418,7 @@ private void Form_AddFolder()
        folderAddErrorText.Visible = false;
        folderAddErrorText.ForeColor = Color.Red;
        cyPos +=25;
-      int xx = sf1_contentbox.Left+sf1_contentbox.Width;
-      int xp = xx;
+      int xp = sf1_contentbox.Left+sf1_contentbox.Width;
       define_button (sf1_cancel, "sf1_cancel", "Cancel", true, xp, cyPos, tabindex);
       sf1_cancel.Click += new EventHandler(this.formFolderCancel_Click);
       xp = xp - sf1_cancel.Width - 10;
@@ -1494,8 +1487,7 @@ private void Form_EditFolder()
       folderEditForm.Controls.Add (sf5_contentlabel);
       folderEditForm.Controls.Add (sf5_contentbox);
       cyPos += sf5_contentbox.Height + 10;
-      int xx = sf5_folderbox.Left+sf5_folderbox.Width;
-      int xp = xx;
+      int xp = sf5_folderbox.Left+sf5_folderbox.Width;
       define_button (sf5_cancel, "sf5_cancel", "Cancel", true, xp, cyPos, tabindex);
       sf5_cancel.Click += new EventHandler(this.formEditFolderCancel_Click);
       xp = xp - sf5_cancel.Width - 10;
@@ -1710,22 +1702,18 @@ private void formFolderAdd_Click(object sender, EventArgs e)
         string folder = getSelectedFolder (selectedDir);
         string path = getSelectedPath (selectedDir);
         // The add dialog starts on "all" (A), and the last checked button among music, photos and
-        // videos overrides it. The visible text in content is assigned but not used for the item.
-        string content = sf1_content4.Text.ToString ();
+        // videos overrides it.
         string content_tag = sf1_content4.Tag.ToString ();
         if (sf1_content1.Checked)
         {
-            content = sf1_content1.Text.ToString ();
             content_tag = sf1_content1.Tag.ToString ();
         }
         if (sf1_content2.Checked)
         {
-            content = sf1_content2.Text.ToString ();
             content_tag = sf1_content2.Tag.ToString ();
         }
         if (sf1_content3.Checked)
         {
-            content = sf1_content3.Text.ToString ();
             content_tag = sf1_content3.Tag.ToString ();
         }
         ListViewItem item = new_folderItem ("Item" + count.ToString(), folder, path, true, content_tag);
@@ -1773,24 +1761,20 @@ private void formEditFolderSave_Click(object sender, EventArgs e)
         string content = "A";
         if (sf5_content1.Checked)
         {
-            sf5_content1.Text.ToString ();
             content = sf5_content1.Tag.ToString ();
         }
 
         if (sf5_content2.Checked)
         {
-            sf5_content2.Text.ToString ();
             content = sf5_content2.Tag.ToString ();
         }
         if (sf5_content3.Checked)
         {
-            sf5_content3.Text.ToString ();
             content = sf5_content3.Tag.ToString ();
         }
 
         if (sf5_content4.Checked)
         {
-            sf5_content4.Text.ToString ();
             content = sf5_content4.Tag.ToString ();
         }
         if (content.Equals ("M")) { img = 0 + gap; }
@@ -1919,7 +1903,7 @@ public string convertToPath(string folder)
         if ((index > 0) && (treeArray[0].Length - index == searchString.Length)) {
             // This strips contentServer plus one separator from the matched tree path. It assumes
             // the tree path begins with the UNC server prefix built in the constructor.
-            string trimmedTree = treeArray[0].ToString().Substring(contentServer.Length+1);
+            string trimmedTree = treeArray[0].Substring(contentServer.Length+1);
             return contentBase + "\\" + trimmedTree;
         }
     }
@@ -2125,7 +2109,7 @@ private void uploadEdit_Click(object sender, EventArgs e)
             return;
         }
         ListViewItem item = uploads.SelectedItems[0];
-        string s = item.Text.ToString();
+        string s = item.Text;
         sf4_folderlabel.Tag = s;
         sf4_contenttype.Text = s;
 
@@ -2233,8 +2217,7 @@ private void Form_EditUpload ()
    sf4_folderbox.Controls.Add (sf4_Text1);
 
    cyPos += sf4_folderbox.Height+10;
-   int xx = sf4_folderbox.Left+sf4_folderbox.Width;
-   int xp = xx;
+   int xp = sf4_folderbox.Left+sf4_folderbox.Width;
    define_button (sf4_cancel, "sf4_cancel", "Cancel", true, xp, cyPos, tabindex);
    sf4_cancel.Click += new EventHandler(this.formEditUploadCancel_Click);
    xp = xp - sf4_cancel.Width - 10;
@@ -2277,7 +2260,7 @@ private void formEditUploadOK_Click(object sender, EventArgs e)
         {
             // The row is found by its localized visible text, which uploadEdit_Click stored in
             // sf4_folderlabel.Tag.
-            if (uploads.Items[i].Text.ToString().Equals (type))
+            if (uploads.Items[i].Text.Equals (type))
             {
                 uploads.Items[i].Tag = path;
                 uploads.Items[i].SubItems[1].Text = folder;
@@ -2327,7 +2310,7 @@ private ListViewItem new_clientItem(string name, string mac, string index, bool 
       ListViewItem item = new ListViewItem();
       item.Name = name;
       item.Text = mac;
-      item.Tag = index.ToString();
+      item.Tag = index;
       if(status)
       {
          item.ImageIndex = 0;
@@ -2411,7 +2394,7 @@ private void clientEdit_Click(object sender, EventArgs e)
     clientIndex = Convert.ToInt32 (item0.Tag);
     clientItemIndex = item0.Index;
     sf3_mac.Text = item0.Text;
-    string cname = item0.SubItems[1].Text.ToString ();
+    string cname = item0.SubItems[1].Text;
     for (int i=0; i< sf3_name.Items.Count;i++)
     {
         string sname = sf3_name.Items[i].ToString ();
@@ -2541,7 +2524,7 @@ private void readNames()
        string tn= myServerControl.getClientTableName (i);
         if (tn.Length > 0) {
             if (tn.Substring(0,1).Equals ("7")) {
-                logmessage ("Table Name: " + tn.ToString () + " " + i.ToString ());
+                logmessage ("Table Name: " + tn + " " + i.ToString ());
             }
             else {
                 nameID.Add (i);
@@ -2611,8 +2594,7 @@ private void Form_AddClient()
       clientForm.Controls.Add (sf2_clientlabel);
       clientForm.Controls.Add (sf2_clientbox);
       cyPos += sf2_clientbox.Height;
-      int xx = sf2_clientbox.Left + sf2_clientbox.Width;
-      int xp = xx ;
+      int xp = sf2_clientbox.Left + sf2_clientbox.Width;
       define_button (sf2_cancel, "sf2_cancel", "Cancel", true, xp, cyPos, tabindex);
       sf2_cancel.Click += new EventHandler(this.formClientCancel_Click);
       xp = xp - sf2_cancel.Width - 10;
@@ -2779,8 +2761,7 @@ private void Form_EditClient()
       clientEditForm.Controls.Add (sf3_clientlabel);
       clientEditForm.Controls.Add (sf3_clientbox);
       cyPos += sf3_clientbox.Height;
-      int xx = sf3_clientbox.Left + sf3_clientbox.Width;
-      int xp = xx ;
+      int xp = sf3_clientbox.Left + sf3_clientbox.Width;
       define_button (sf3_cancel, "sf3_cancel", "Cancel", true, xp, cyPos, tabindex);
       sf3_cancel.Click += new EventHandler(this.formClientEditCancel_Click);
       xp = xp - sf3_cancel.Width - 10;
@@ -3021,10 +3002,10 @@ private void getHttpPort ()
     {
         changedByUser = false;
         int port = myServerControl.getHTTPPort ();
-        // -99 is the value for "no port set" in both directions. It is shown as an empty box, and
-        // savePort sends -99 back when the box is empty. If the text is not a number, port 0 is
-        // saved instead.
-        if (port.Equals (-99)){
+        // INT_NULL (-99) is the value for "no port set" in both directions. It is shown as an empty
+        // box, and savePort sends it back when the box is empty. If the text is not a number, port
+        // 0 is saved instead.
+        if (port.Equals (myServerControl.INT_NULL)){
             sf6_port.Text = "";
         }
         else {
@@ -3201,10 +3182,9 @@ private void GetStatus ()
 {
     try
     {
-        bool m_RebuildDatabase = false;
-        m_RebuildDatabase = myServerControl.getStatusDatabaseUpdating ();
+        bool rebuildDatabase = myServerControl.getStatusDatabaseUpdating ();
 
-        if (m_RebuildDatabase)
+        if (rebuildDatabase)
         {
             workingIcon.Visible = true;
             statusTimer.Interval = 5000;
@@ -3413,9 +3393,9 @@ private void savePort()
 {
     try
     {
-        // An empty box is saved as -99, meaning unset, and 0 means dynamic port allocation. If the
-        // text is not a number, the exception path stores 0 instead.
-        int port = -99;
+        // An empty box is saved as INT_NULL (-99), meaning unset, and 0 means dynamic port
+        // allocation. If the text is not a number, the exception path stores 0 instead.
+        int port = myServerControl.INT_NULL;
         if (sf6_port.Text.Length > 0) {
             port = Convert.ToInt32 (sf6_port.Text);
         }
