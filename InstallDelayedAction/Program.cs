@@ -30,9 +30,9 @@ namespace InstallDelayedAction
                 execute("msiexec.exe", "/X{767BCC1B-985A-4EE1-8BD2-CA23670FFF8A} /qn", true);
 
                 // Install and wait for our installation to complete
-                string s1 = "\"" + MSISourcePath + "\\PVConnectMediaServer.msi\"";
-                string s2 = "/i" + s1 +" /qn";
-                execute("msiexec.exe", s2, true);
+                string msiPackage = "\"" + MSISourcePath + "\\PVConnectMediaServer.msi\"";
+                string installArguments = "/i" + msiPackage +" /qn";
+                execute("msiexec.exe", installArguments, true);
 
                
 

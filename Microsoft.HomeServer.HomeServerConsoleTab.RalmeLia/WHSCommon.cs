@@ -48,18 +48,18 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia
         /// </summary>
         public string getHelpLanguage()
         {
-            string str;
+            string language;
             try
             {
                 // The INI file is reread first so a language changed since the last call is seen.
                 this.myServerControl.rereadIniFile();
-                str = this.myServerControl.getLanguage();
-                string str2 = str.ToLower();
+                language = this.myServerControl.getLanguage();
+                string lower = language.ToLower();
                 // The match is case-insensitive, but the original casing is returned, so "FR"
                 // comes back as "FR".
-                if ((str2 == "es") || (str2 == "fr") || (str2 == "de") || (str2 == "en") || (str2 == "ja"))
+                if ((lower == "es") || (lower == "fr") || (lower == "de") || (lower == "en") || (lower == "ja"))
                 {
-                    return str;
+                    return language;
                 }
                 return "en";
             }
@@ -81,8 +81,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia
                 CultureInfo currentCulture = CultureInfo.CurrentCulture;
                 string twoLetterISORegionName = new RegionInfo(currentCulture.Name).TwoLetterISORegionName;
                 twoLetterISORegionName = twoLetterISORegionName.ToUpper();
-                string str2 = twoLetterISORegionName;
-                switch (str2)
+                switch (twoLetterISORegionName)
                 {
                     case "AT":
                     case "DE":
