@@ -111,7 +111,6 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.RalmeLia
         private CustomTabPage tabPage3 = new CustomTabPage ();
         private Panel panel3 = new QPanel ();
         private FancyListView folders = new FancyListView ();
-        private ListViewItem folder_item = null;
         private QButton folderAdd = new QButton ("Add");
         private QButton folderRemove = new QButton ("Remove");
         private QButton folderEdit = new QButton ("Edit");
@@ -1112,7 +1111,6 @@ private void createHelpfileDirectories()
 private void setFolderEvents()
 {
         folders.DoubleClick += new EventHandler(this.folder_MouseDoubleClick);
-        folders.ItemMouseHover += new System.Windows.Forms.ListViewItemMouseHoverEventHandler(this.folder_ItemMouseHover);
         folderAdd.Click += new EventHandler(this.folderAdd_Click);
         folderRemove.Click += new EventHandler(this.folderRemove_Click);
         folderEdit.Click += new EventHandler(this.folderEdit_Click);
@@ -1276,18 +1274,6 @@ private void folderAdd_Click(object sender, EventArgs e)
    }
 }
 
-private void folder_ItemMouseHover(object sender, ListViewItemMouseHoverEventArgs e)
-{
-    try
-    {
-        folder_item = e.Item;
-    }
-   catch (Exception ex)
-   {
-      logmessage (DateTime.Now + " Settings - ItemMouseHover on shared folder:" + ex);
-   }
-}
-
 private void folder_MouseDoubleClick(object sender, EventArgs e)
 {
     try
@@ -1303,7 +1289,7 @@ private void folder_MouseDoubleClick(object sender, EventArgs e)
         // they differ, that row is toggled and selection moves onto it. If no row is under the
         // mouse, nothing is toggled, but the change flag has already been set.
         Point mouse = folders.PointToClient (Control.MousePosition);
-        folder_item = folders.GetItemAt (mouse.X, mouse.Y);
+        ListViewItem folder_item = folders.GetItemAt (mouse.X, mouse.Y);
         if (folder_item != null)
         {
             if (items[0].Index != folder_item.Index)
